@@ -1498,7 +1498,8 @@ namespace AlleTec.src
 
             Program.podesavanja.Started = true;
             Program.WriteToLogFile("Files start.");
-            CheckFiles();
+            lock (watcher)
+                CheckFiles();
         }
 
         /// <summary>
@@ -1525,9 +1526,14 @@ namespace AlleTec.src
             }
         }
 
+        /// <summary>
+        /// Mono raises each watcher event on a thread of its own; the lock lets one scan run at a
+        /// time, as the events come one after another on Windows.
+        /// </summary>
         private void ReadFile(object sender, FileSystemEventArgs e)
         {
-            CheckFiles();
+            lock (watcher)
+                CheckFiles();
         }
 
         private void CheckFiles()
