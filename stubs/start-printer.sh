@@ -8,7 +8,11 @@ set -e
 stubs=$(cd "$(dirname "$0")" && pwd)
 dir=${1:-/tmp/alletec}
 mkdir -p "$dir"
-[ -f "$dir/pids" ] && kill $(cat "$dir/pids") 2>/dev/null || true
+if [ -f "$dir/pids" ]; then
+  kill $(cat "$dir/pids") 2>/dev/null || true
+  # the old socat removes its links as it ends: wait, so that it takes none of the new ones
+  for i in $(seq 50); do [ -e "$dir/printer" ] || [ -e "$dir/com" ] || break; sleep 0.1; done
+fi
 rm -f "$dir/pids" "$dir/com" "$dir/printer"
 
 [ -f "$stubs/serial-line.so" ] || gcc -shared -fPIC -o "$stubs/serial-line.so" "$stubs/serial-line.c" -ldl
