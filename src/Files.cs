@@ -1475,9 +1475,10 @@ namespace AlleTec.src
             if (!Program.commIsAlive)
             {
                 //START THREAD
+                // Marked alive before it starts: a thread that finishes first clears the mark.
+                Program.commIsAlive = true;
                 Program.communication = new Thread(new ThreadStart(Program.pc.Start));
                 Program.communication.Start();
-                Program.commIsAlive = true;
             }
         }
 

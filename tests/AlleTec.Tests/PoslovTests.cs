@@ -150,7 +150,8 @@ namespace AlleTec.Tests
         {
             string[] r = s.Obradi("TXT-1.txt", "Prvi red\nOvaj red je duzi od trideset i dva znaka");
             Assert.Equal("TXT-1.ok", r[0]);
-            Assert.Contains("=== NEFISKALNI ISECAK ===\n  Prvi red\n  Ovaj red je duzi od trideset i d\n=== KRAJ NEFISKALNOG ISECKA ===", r[2]);
+            // Printed once: the watcher's events for the one file make one scan.
+            Assert.Equal("=== NEFISKALNI ISECAK ===\n  Prvi red\n  Ovaj red je duzi od trideset i d\n=== KRAJ NEFISKALNOG ISECKA ===\n", r[2]);
         }
 
         [Fact]
