@@ -179,7 +179,7 @@ namespace AlleTec.src
             {
                 switch (niz[i])
                 {
-                    case 192: rez += 'A'; break;
+                    case 192: rez += 'А'; break;
                     case 193: rez += 'Б'; break;
                     case 194: rez += 'В'; break;
                     case 195: rez += 'Г'; break;

@@ -15,6 +15,7 @@ namespace AlleTec.src
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             byte[] bytes = Encoding.Default.GetBytes(input);
             byte[] hash = md5.ComputeHash(bytes);
+            md5.Dispose();
 
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < hash.Length; i++)

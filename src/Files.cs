@@ -485,7 +485,7 @@ namespace AlleTec.src
                     tmp = tmp.Replace("-", "");
                     // After spaces and dashes are removed, exactly 12 characters must remain. They
                     // are sent as two six-character parts, e.g. "111111-222222" becomes
-                    // "111111,222222". Any other length gives false without setting an error.
+                    // "111111,222222". Any other length is a syntax error.
                     if (tmp.Length == 12)
                     {
                         string date1 = tmp.Substring(0, 6);
@@ -498,7 +498,10 @@ namespace AlleTec.src
                         cmd += ", periodicni " + date1 + "-" + date2;
                     }
                     else
+                    {
+                        sintaksnaGreska = "Sintaksna greška: " + row;
                         ok = false;
+                    }
                 }
                 else if (row.ToUpper().StartsWith("ART") || row.ToUpper().StartsWith("REP111"))
                 {
@@ -701,7 +704,7 @@ namespace AlleTec.src
                         name = row.Substring(9);
 
                     name = name.Trim();
-                    if (!pantheonFile)
+                    if (!pantheonFile && name != "")
                     {
                         // Outside USER_ID files, a leading digit in the name is taken as the
                         // cashier number, e.g. "KASIR 3Ana" gives kasirNum "3" and name "Ana".
@@ -1162,11 +1165,10 @@ namespace AlleTec.src
                                                                     cena1 = cena1 * (1 + rabat);
                                                             }
 
-                                                            // In this branch (quantity without a separator) a
-                                                            // zero price is not reported. Only the upper limit
-                                                            // is checked.
                                                             if (cena1 > 21000000)
                                                                 sintaksnaGreska = "Prevelika cena artikla: " + row;
+                                                            else if (cena1 == 0)
+                                                                sintaksnaGreska = "Pogrešno definisana cena (vrednost cene mora biti veća od 0): " + row;
 
                                                             iznos = iznos + (cena1 * kolicinaVrednost);
 
@@ -1242,6 +1244,8 @@ namespace AlleTec.src
                                                         }
                                                         if (cena1 > 21000000)
                                                             sintaksnaGreska = "Prevelika cena artikla: " + row;
+                                                        else if (cena1 == 0)
+                                                            sintaksnaGreska = "Pogrešno definisana cena (vrednost cene mora biti veća od 0): " + row;
 
                                                         iznos = iznos + (cena1 * kolicinaVrednost);
 
@@ -1459,7 +1463,7 @@ namespace AlleTec.src
             else
             {
                 // In the normal path the receipt is queued at once. The new-article counter is
-                // reset only here.
+                // reset here and again after each file.
                 uradjenDnevni = true;
                 for (int i = 0; i < commands.Count; ++i)
                     Program.komande.Add(commands[i]);
@@ -1570,7 +1574,8 @@ namespace AlleTec.src
                             InsertCommands();
                             if (fileName.ToUpper().StartsWith("COMMAND") || fileName.ToUpper().StartsWith("CMD") || fileName.ToUpper().StartsWith("TXT") || fileName.ToUpper().StartsWith("TEXT"))
                             {
-                                if (sintaksnaGreska == "")
+                                // A file declined at the daily report question was not queued.
+                                if (sintaksnaGreska == "" && uradjenDnevni)
                                     CreateFile(sintaksnaGreska , true);
                                 else
                                     CreateFile(sintaksnaGreska , false);
@@ -1592,8 +1597,8 @@ namespace AlleTec.src
                     Program.WriteToLogFile("Brisanje fajla: " + fileName);
                     DeleteFile();
                     
-                    // Per-file state is cleared before the next file. pantheonFile, the discount
-                    // fields and brojStavkiNaRacunu are not reset here.
+                    // Per-file state is cleared before the next file. pantheonFile and the discount
+                    // fields are not reset here.
                     Anuliraj();
                     Program.readingFileLocked = false;
                     // The next file is only read after the printer thread reports that all queued
@@ -1672,6 +1677,7 @@ namespace AlleTec.src
             Red7 = "";
             Red8 = "";
             Red9 = "";
+            brojStavkiNaRacunu = 0;
         }
 
         /// <summary>

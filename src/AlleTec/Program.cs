@@ -87,6 +87,7 @@ namespace AlleTec
         public static bool readingFileLocked = false;
         public static bool listCommandsLocked = false;
         public static bool writeLogLocked = false;
+        public static object writeLogLock = new object();
 
         public static SQLiteConnection conn = null;
         public static bool connOpened = false;
@@ -130,10 +131,10 @@ namespace AlleTec
 
         public static void WriteToLogFile(string txt)
         {
+            lock (writeLogLock)
             try
             {
-                // Spins until no other caller holds the flag; the check and the set below are
-                // separate steps, so two threads can both pass and write at once.
+                // The lock lets one caller at a time pass the check and set the flag below.
                 while (writeLogLocked)
                 { }
                 writeLogLocked = true;

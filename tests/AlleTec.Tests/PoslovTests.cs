@@ -167,9 +167,11 @@ namespace AlleTec.Tests
             Assert.Contains("UKUPNO 247.48\nKUSUR 52.52\nHvala na kupovini\n=== KRAJ FISKALNOG ISECKA ===", r[2]);
             Assert.Contains("247.48", r[1]);
 
-            // The same item again is sold by its PLU, with nothing programmed.
-            r = s.Obradi("PRODAJA-2.txt", "1001 2 Jogurt 1L 89.99 1\nCASH 100");
+            // The same item again is sold by its PLU, with nothing programmed; a cashier line with
+            // no name leaves the first cashier.
+            r = s.Obradi("PRODAJA-2.txt", "KASIR\n1001 2 Jogurt 1L 89.99 1\nCASH 100");
             Assert.Equal("PRODAJA-2.ok", r[0]);
+            Assert.Contains("KASIR: 1\n", r[2]);
             Assert.Contains("Jogurt 1L  1 x 89.99 = 89.99 Д", r[2]);
             Assert.DoesNotContain("PROGRAMIRAN", r[2]);
             Assert.Equal(plu, Database.GetPLU("Jogurt 1L", 2, 89.99m));
@@ -192,6 +194,11 @@ namespace AlleTec.Tests
             Assert.Equal("PRODAJA-los.err", r[0]);
             Assert.Contains("Nedefinisana poreska stopa: 1003 7 Sok 100 1", r[1]);
             Assert.Equal("", r[2]);
+
+            // The new articles of a file that failed take no PLUs from the next receipt.
+            string stavke = string.Concat(Enumerable.Range(1, 100).Select(i => (6000 + i) + " 2 Artikal " + i + " 10 1\n"));
+            Assert.Equal("PRODAJA-los2.err", s.Obradi("PRODAJA-los2.txt", stavke + "6999 7 Sok 100 1")[0]);
+            Assert.Equal("PRODAJA-dobar.ok", s.Obradi("PRODAJA-dobar.txt", "6001 2 Artikal 1 10 1\nCASH 10")[0]);
         }
 
         [Fact]
@@ -243,12 +250,7 @@ namespace AlleTec.Tests
             s.PonovoPokreni(2);
             try
             {
-                Thread da = new Thread(() =>
-                {
-                    Form poruka = Stampac.Cekaj(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox")));
-                    poruka.Invoke((MethodInvoker)delegate { poruka.DialogResult = DialogResult.Yes; });
-                });
-                da.Start();
+                Thread da = Odgovori(DialogResult.Yes);
                 string[] r = s.Obradi("PRODAJA-pun.txt", "5001 2 Kafa 150 1\n5002 2 Caj 80 1\nCASH 300");
                 da.Join();
                 Assert.Equal("PRODAJA-pun.ok", r[0]);
@@ -257,12 +259,33 @@ namespace AlleTec.Tests
                 Assert.Contains("ARTIKAL 2 PROGRAMIRAN: Caj\nCaj  1 x 80.00 = 80.00 Д", r[2]);
                 Assert.Equal(2, Program.bazaArtikala);
                 Assert.Equal(9, Program.poreskeStope.Count);
+
+                // The table is still full: on No nothing is queued, and the command file gets .err.
+                Thread ne = Odgovori(DialogResult.No);
+                r = s.Obradi("CMD-pun.txt", "BEEP");
+                ne.Join();
+                Assert.Equal("CMD-pun.err", r[0]);
+                Assert.Equal("", r[2]);
             }
             finally
             {
                 s.PonovoPokreni(100);
                 Database.ObrisiArtikle();
             }
+        }
+
+        /// <summary>
+        /// Answers the daily report question once it is shown.
+        /// </summary>
+        private static Thread Odgovori(DialogResult odgovor)
+        {
+            Thread t = new Thread(() =>
+            {
+                Form poruka = Stampac.Cekaj(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox")));
+                poruka.Invoke((MethodInvoker)delegate { poruka.DialogResult = odgovor; });
+            });
+            t.Start();
+            return t;
         }
 
         [Fact]
