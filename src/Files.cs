@@ -1471,6 +1471,10 @@ namespace AlleTec.src
                 brojStavkiNaRacunu = 0;
             }
 
+            // A sale is named before the printer thread can send it: the reply to its receipt's
+            // close takes the name.
+            if (uradjenDnevni && commands.Exists(k => k.Kod == "0x38"))
+                Program.nazivi.Add(fileName);
             Program.listCommandsLocked = false;
 
             Program.allCommandsDone = false;
@@ -1585,9 +1589,8 @@ namespace AlleTec.src
                             {
                                 if (fileName != "" && fileName != " ")
                                 {
-                                    // A sale file name is recorded only when its commands were
-                                    // actually queued.
-                                    if(uradjenDnevni) Program.nazivi.Add(fileName);
+                                    // A sale file name was recorded in InsertCommands when its
+                                    // commands were queued.
                                     uradjenDnevni = false;
                                 }
                             }
