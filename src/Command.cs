@@ -207,7 +207,7 @@ namespace AlleTec.src {
             };
             // Latin letters with diacritics get their own codes: capitals in 0xDA..0xDE, lower
             // case in 0xFA..0xFE.
-            char[] czirilicaSrpska = new char[] {
+            char[] latinicaSrpska = new char[] {
                 'Š', 'Ž', 'Đ', 'Ć', 'Č', 'š', 'ž', 'đ', 'ć', 'č'
             };
             char[] czirilicaMalo = new char[] {
@@ -221,7 +221,7 @@ namespace AlleTec.src {
             // za svako slovo
             for (int i = 0; i < array.Length; i++) {
                 // ako je slovo naše, onda vrati broj koji je ekvivalent
-                if (czirilicaVeliko.Contains(array[i]) || czirilicaSrpska.Contains(array[i]) || czirilicaMalo.Contains(array[i]) || specChars.Contains(array[i])) {
+                if (czirilicaVeliko.Contains(array[i]) || latinicaSrpska.Contains(array[i]) || czirilicaMalo.Contains(array[i]) || specChars.Contains(array[i])) {
                     // Every character that passes the check above has a case here, so specCharByte
                     // is always reassigned before it is added.
                     switch (array[i]) {
@@ -454,8 +454,8 @@ namespace AlleTec.src {
                 } else {
                     // Characters outside the tables go through ASCII encoding, which turns any
                     // non-ASCII character into '?' (0x3F).
-                    byte[] array4 = Encoding.ASCII.GetBytes(new[] { array[i] });
-                    result.Add(array4[0]);
+                    byte[] ascii = Encoding.ASCII.GetBytes(new[] { array[i] });
+                    result.Add(ascii[0]);
                 }
             }
 
