@@ -536,7 +536,6 @@ namespace AlleTec.src
                     if (tmp.Length > 20)
                         tmp = tmp.Substring(0, 20);
 
-                    byte red = Convert.ToByte(47);
                     string text = tmp;
                     Komanda command = new Komanda("0x2F", text);
                     commands.Add(command);
@@ -552,7 +551,6 @@ namespace AlleTec.src
                     if (tmp.Length > 20)
                         tmp = tmp.Substring(0, 20);
 
-                    byte red = Convert.ToByte(35);
                     string text = tmp;
                     Komanda command = new Komanda("0x23", text);
                     commands.Add(command);
@@ -1410,8 +1408,8 @@ namespace AlleTec.src
                     Komanda command7 = new Komanda("0x53");//COPY SETUP BETWEEN PRINTERS
                     Program.komande.Add(command7);
 
-                    Komanda command78 = new Komanda("0x77");//KOMANDA ZA UPIS PODATAKA U NVRAM
-                    Program.komande.Add(command78);
+                    Komanda command8 = new Komanda("0x77");//KOMANDA ZA UPIS PODATAKA U NVRAM
+                    Program.komande.Add(command8);
 
                     for (int i = 0; i < commands.Count; ++i)
                         Program.komande.Add(commands[i]);
@@ -1449,8 +1447,8 @@ namespace AlleTec.src
                     Komanda command7 = new Komanda("0x53");//COPY SETUP BETWEEN PRINTERS
                     Program.komande.Add(command7);
 
-                    Komanda command78 = new Komanda("0x77");//KOMANDA ZA UPIS PODATAKA U NVRAM
-                    Program.komande.Add(command78);
+                    Komanda command8 = new Komanda("0x77");//KOMANDA ZA UPIS PODATAKA U NVRAM
+                    Program.komande.Add(command8);
 
                     for (int i = 0; i < commands.Count; ++i)
                         Program.komande.Add(commands[i]);
