@@ -269,7 +269,6 @@ namespace AlleTec.src
             byte[] opisB = new byte[32];
             byte[] cenaB = new byte[4];
 
-            byte zero = Convert.ToByte(0);
             byte deviceId =Convert.ToByte(0xff);
             // Only the first four bytes are copied, in BitConverter's order, which is low byte
             // first on x86.

@@ -24,7 +24,7 @@ namespace AlleTec
         /// <summary>
         /// Sequence byte for device frames; it starts at 32, the space character.
         /// </summary>
-        public static byte seq = System.Convert.ToByte(Convert.ToChar(32)); //32 => space
+        public static byte seq = 32; //32 => space
 
         public static Podesavanja podesavanja = new Podesavanja();
         public static bool opstaGreska = false;
@@ -184,7 +184,7 @@ namespace AlleTec
                 localPath = localPath.Remove(localPath.Length - 17, 17);
                 if (!Directory.Exists(localPath + "\\logs"))
                 {
-                    DirectoryInfo dirInfo = Directory.CreateDirectory(localPath + "\\logs");
+                    Directory.CreateDirectory(localPath + "\\logs");
                 }
                 flag = true;
             }
